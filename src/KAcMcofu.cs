@@ -149,12 +149,11 @@ namespace KAcMcofuBD
                 if (obj == null) return DBNull.Value;
                 return obj;
             }
-            catch (TimeoutException)
+            catch (TimeoutException err)
             {
+                // The server may have applied the Delta before the timeout, so it is not sent again.
                 InicializaServer();
-                Object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj == null) return DBNull.Value;
-                return obj;
+                throw new System.Runtime.InteropServices.COMException(err.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -563,14 +562,11 @@ namespace KAcMcofuBD
                 pDataOUT = _dataout;
                 return res;
             }
-            catch (TimeoutException)
+            catch (TimeoutException err)
             {
+                // The server may still be executing the statement, so it is not sent again.
                 InicializaServer();
-                Object[] _datain = (object[])pDataIN;
-                Object[] _dataout;
-                int res = com.EjecutarSQL(_datain, out _dataout, out pStError);
-                pDataOUT = _dataout;
-                return res;
+                throw new System.Runtime.InteropServices.COMException(err.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

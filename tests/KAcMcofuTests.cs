@@ -234,9 +234,15 @@ namespace KAcMcofuBD.Tests
             int recs;
             object param = "";
             Assert.Equal("R2 dos", client.AS_GetRecords("Reconexion", -1, out recs, 0, "dos", ref param, ref owner));
+            // After a timeout (what a dropped connection gives under Mono) writes are not sent again,
+            // but the channel and login are renewed for the next call.
+            RestartServer();
+            Assert.Contains("El tiempo de inactividad ha sido superado", Assert.Throws<COMException>(() => Apply("Reconexion", "R3 tres")).Message);
+            Assert.Equal(2, client.AS_GetParams("Reconexion", ref owner));
             RestartServer();
             object output;
             string error;
+            Assert.DoesNotContain("SQL:", ServerConsole(() => Assert.Throws<COMException>(() => client.EjecutarSQL(new object[] { "SELECT 1" }, out output, out error))));
             Assert.Equal(0, client.EjecutarSQL(new object[] { "SELECT 1" }, out output, out error));
             Assert.Equal(new object[] { "SELECT 1", 0 }, output);
             RestartServer();

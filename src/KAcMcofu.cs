@@ -64,8 +64,9 @@ namespace KAcMcofuBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // A new channel replaces the old one without closing it, which lets a reconnect swap
-            // out a faulted channel.
+            // The old channel is aborted, not closed, as Close throws on a faulted channel that a
+            // reconnect swaps out.
+            if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
             com = new KactusDiscovery.ServiceWrapper<KAcMcofuBD.ServiceReference.IKAcMcofuWCF>(valueA, valueB).Channel;
         }
         #endregion

@@ -11,7 +11,7 @@ namespace KAcMcofuBD
     [Guid("3D1CA2FC-21FF-4731-B937-83BF943C90D5")]
     public interface IKAcMcofu
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string serverAddress, string serviceName);
         /// <summary>
         /// This call must succeed before a reconnect can log in again, since its input is stored
         /// for replay.

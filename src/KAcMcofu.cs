@@ -27,8 +27,8 @@ namespace KAcMcofuBD
         object  g_data_in;
         object  g_data_out;
         string  g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_serverAddress;
+        string g_serviceName;
 
         public KAcMcofu()
 		{
@@ -50,7 +50,7 @@ namespace KAcMcofuBD
         /// </summary>
         void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_serverAddress, g_serviceName);
             int res = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
             if (res == 1)
             {
@@ -60,14 +60,14 @@ namespace KAcMcofuBD
         #endregion
 
         #region METODO QUE INICIALIZA APPSERVER
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string serverAddress, string serviceName)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_serverAddress = serverAddress;
+            g_serviceName = serviceName;
             // The old channel is aborted, not closed, as Close throws on a faulted channel that a
             // reconnect swaps out.
             if (com != null) ((System.ServiceModel.IClientChannel)com).Abort();
-            com = new KactusDiscovery.ServiceWrapper<KAcMcofuBD.ServiceReference.IKAcMcofuWCF>(valueA, valueB).Channel;
+            com = new KactusDiscovery.ServiceWrapper<KAcMcofuBD.ServiceReference.IKAcMcofuWCF>(serverAddress, serviceName).Channel;
         }
         #endregion
 

@@ -292,7 +292,6 @@ namespace KAcMcofuBD
             try
             {
                 com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
-                return;
             }
             catch (System.ServiceModel.FaultException err)
             {
@@ -488,8 +487,7 @@ namespace KAcMcofuBD
             try
             {
                 Object[] _datain = (object[])pDataIN;
-                int res = com.GenerarRMT(_datain);
-                return res;
+                return com.GenerarRMT(_datain);
             }
             catch (System.ServiceModel.FaultException ex)
             {
